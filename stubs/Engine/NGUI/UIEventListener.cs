@@ -1,0 +1,16 @@
+// Stand-in for NGUI's UIEventListener: a click on its object calls onClick with that object.
+using UnityEngine;
+
+public class UIEventListener : MonoBehaviour
+{
+    public delegate void VoidDelegate(GameObject go);
+    public VoidDelegate onClick;
+
+    public static UIEventListener Get(GameObject go)
+    {
+        UIEventListener listener = go.GetComponent<UIEventListener>();
+        return listener != null ? listener : go.AddComponent<UIEventListener>();
+    }
+
+    void OnClick() { if (onClick != null) onClick(gameObject); }
+}
