@@ -18,7 +18,7 @@ public class EasyTouch : MonoBehaviour
         foreach (SimpleTapHandler handler in On_SimpleTap.GetInvocationList())
         {
             try { handler(new Gesture { pickedObject = picked }); }
-            catch (Exception e) { Console.WriteLine(e); EngineHost.Exceptions.Add(e); }
+            catch (Exception e) { EngineHost.Report(e); }
         }
     }
 }

@@ -12,11 +12,7 @@ namespace UnityEngine
     public enum KeyCode { None = 0, Escape = 27 }
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1; } }
-    }
+    public class AsyncOperation : YieldInstruction { }
 
     public static class Application
     {
@@ -74,22 +70,18 @@ namespace UnityEngine
     }
 
     // Reads file:// URLs at once; other URLs fail.
-    public class WWW : IDisposable
+    public class WWW
     {
         public byte[] bytes { get; private set; }
         public string error { get; private set; }
-        public bool isDone { get { return true; } }
-        public string url { get; private set; }
         public WWW(string url)
         {
-            this.url = url;
             bytes = new byte[0];
             if (!url.StartsWith("file://")) { error = "unsupported URL: " + url; return; }
             string path = "/" + url.Substring(7).TrimStart('/');
             if (File.Exists(path)) bytes = File.ReadAllBytes(path);
             else error = "Couldn't open file " + path;
         }
-        public void Dispose() { }
     }
 
     public static class PlayerPrefs

@@ -113,7 +113,6 @@ namespace UnityEngine
         {
             MonoBehaviour owner = co.owner;
             if (owner.destroyed || !owner.gameObject.activeInHierarchy) { co.done = true; return false; }
-            if (co.waitingOn is Coroutine inner && !inner.done) return false;
             return frame >= co.resumeFrame && now + 1e-6 >= co.resumeAt;
         }
 
@@ -126,11 +125,8 @@ namespace UnityEngine
                 y = co.routine.Current;
             }
             catch (Exception e) { co.done = true; Report(e); return; }
-            co.waitingOn = null;
             co.resumeFrame = frame + 1;
             co.resumeAt = y is WaitForSeconds w ? now + w.seconds : 0;
-            if (y is Coroutine) co.waitingOn = y;
-            else if (y is IEnumerator nested) co.waitingOn = co.owner.StartCoroutine(nested);
         }
 
         static void RunInvokes()
@@ -215,8 +211,7 @@ namespace UnityEngine
             {
                 if (m.GetParameters().Length == 0) args = null;
                 else if (args == null || args.Length == 0) args = new object[1];
-                object r = m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
-                if (r is IEnumerator routine && c is MonoBehaviour mb) mb.StartCoroutine(routine);
+                m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, args, null);
             }
             catch (Exception e) { Report(e); }
         }

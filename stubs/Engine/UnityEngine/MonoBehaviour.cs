@@ -15,7 +15,6 @@ namespace UnityEngine
     {
         internal MonoBehaviour owner;
         internal IEnumerator routine;
-        internal object waitingOn;     // WWW or Coroutine being waited for
         internal double resumeAt;      // simulated time
         internal long resumeFrame;
         internal bool done;
@@ -43,10 +42,6 @@ namespace UnityEngine
             var m = EngineHost.FindMethod(GetType(), methodName);
             return StartCoroutine((IEnumerator)m.Invoke(this, null));
         }
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in EngineHost.coroutines) if (ReferenceEquals(co.owner, this)) co.done = true;
-        }
 
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0); }
         public void InvokeRepeating(string methodName, float time, float repeatRate)
@@ -62,6 +57,5 @@ namespace UnityEngine
         {
             EngineHost.invokes.RemoveAll(e => ReferenceEquals(e.owner, this) && e.method == methodName);
         }
-        public void CancelInvoke() { EngineHost.invokes.RemoveAll(e => ReferenceEquals(e.owner, this)); }
     }
 }

@@ -30,7 +30,7 @@ namespace Vuforia
             foreach (ITrackableEventHandler h in handlers.ToArray())
             {
                 try { h.OnTrackableStateChanged(previous, status); }
-                catch (Exception e) { Console.WriteLine(e); EngineHost.Exceptions.Add(e); }
+                catch (Exception e) { EngineHost.Report(e); }
             }
         }
     }
