@@ -15,8 +15,7 @@ namespace MELRAZOUnityFoundation
 
     /// <summary>
     /// HTTP 请求: Create().SetUrl(…)….POST() or .UploadFile(…). The request runs on the thread pool,
-    /// so no frame waits for it; the finished callback is posted to the SynchronizationContext of
-    /// the sending thread (Unity's main thread). One HttpClient serves all; it honours HTTP_PROXY.
+    /// so no frame waits for it; the finished callback comes back through UnityTask.RunOnMain. One HttpClient serves all; it honours HTTP_PROXY.
     /// </summary>
     public class HTTP
     {
@@ -75,7 +74,6 @@ namespace MELRAZOUnityFoundation
         void Send(HttpContent content)
         {
             UnityTask.RememberMainContext();
-            SynchronizationContext caller = SynchronizationContext.Current;
             Task.Run(async () =>
             {
                 HTTPCode code = HTTPCode.SUCCESS;
@@ -107,8 +105,7 @@ namespace MELRAZOUnityFoundation
                     }
                 }
                 if (_FinishedCallBack == null) return;
-                if (caller == null) _FinishedCallBack(code, body, error);
-                else caller.Post(_ => _FinishedCallBack(code, body, error), null);
+                UnityTask.RunOnMain(() => _FinishedCallBack(code, body, error));
             });
         }
     }
