@@ -59,7 +59,8 @@ namespace DorriRo
                 EXPlayerPrefs.SetBool(SET_LANGUAGE_KEY, true);
                 EXPlayerPrefs.Save();
             }
-            Localization.language = AppLanguageType.zh_CN;
+            if (string.IsNullOrEmpty(Localization.language))
+                Localization.language = AppLanguageType.zh_CN;
 
             ///log当前languag
             if (Localization.language == AppLanguageType.en_US)

@@ -41,12 +41,13 @@ namespace DorriRo
             LogUtil.Log("DB_ABS_FILEPATH: " + DB_ABS_FILEPATH);
 
             // Creating a connection on a missing path makes the database file. The connection is
-            // not kept. An existing file is left as it is.
+            // closed, not kept. An existing file is left as it is.
             if (!File.Exists(DB_ABS_FILEPATH))
             {
                 mFactory = new ConnectionFactory();
                 mSQLite = mFactory.Create(DB_ABS_FILEPATH);
 
+                mSQLite.Dispose();
                 mSQLite = null;
                 mFactory = null;
 

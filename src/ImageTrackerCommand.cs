@@ -43,11 +43,11 @@ namespace DorriRo
 			    newStatus == TrackableBehaviour.Status.EXTENDED_TRACKED)
 			{
 				OnTrackingFound();
-				// The name is recorded only after the handlers have run, and cleared on any status
-				// other than the three tracked ones.
+				// The name is recorded only after the handlers have run, and cleared when that same
+				// target is lost; a late lost event of an earlier target leaves the newer content.
 				PublicCache._TrackName = mTrackableBehaviour.TrackableName;
 			}
-			else
+			else if (PublicCache._TrackName == mTrackableBehaviour.TrackableName)
 			{
 				OnTrackingLost();
 				PublicCache._TrackName = null;

@@ -242,8 +242,14 @@ namespace DorriRo
         //销毁
         void OnDestroy()
         {
-            VideoRenderer.material.mainTexture = null;
-            MP4VideoPlayer.mVideoTexture = null;
+            // Both are null when the action goes before its Start; reading material made a copy
+            // of its own, released here.
+            if (VideoRenderer != null)
+            {
+                VideoRenderer.material.mainTexture = null;
+                DestroyImmediate(VideoRenderer.material);
+            }
+            if (MP4VideoPlayer != null) MP4VideoPlayer.mVideoTexture = null;
             MP4VideoPlayer = null;
             VideoRenderer  = null;
             _HandButton    = null;

@@ -277,6 +277,7 @@ namespace DorriRo
             bool reStart = this.StopRunningObjectTracker();
 
             CameraDevice.Instance.Stop();
+            CameraDevice.Instance.Deinit();
             CameraDevice.Instance.Init(CameraDevice.CameraDirection.CAMERA_BACK);
             CameraDevice.Instance.Start();
 

@@ -225,7 +225,7 @@ namespace DorriRo
 				() => {
 					Dismiss();
 				}
-			);
+			).Show();
 		}
 		
 		public void OnClickWXPYQButton()

@@ -166,10 +166,14 @@ namespace DorriRo
 
 		void OnDestroy()
 		{
-			// This clears the texture reference before the player fields are dropped; VideoPanel
-			// must be assigned in the prefab or Start and this method fail.
-			VideoRenderer.material.mainTexture = null;
-			MP4VideoPlayer.mVideoTexture = null;
+			// Both are null when the action goes before its Start; reading material made a copy
+			// of its own, released here.
+			if (VideoRenderer != null)
+			{
+				VideoRenderer.material.mainTexture = null;
+				DestroyImmediate(VideoRenderer.material);
+			}
+			if (MP4VideoPlayer != null) MP4VideoPlayer.mVideoTexture = null;
 			MP4VideoPlayer = null;
 			VideoRenderer = null;
 			VideoPanel = null;

@@ -68,6 +68,7 @@ namespace DorriRo
         /// </summary>
         public void ReInitPlayer(string videoFilePath, VideoPlayer.PlayerStateDelegate stateDelegate)
         {
+            if (mVideoTexture != null) DestroyImmediate(mVideoTexture);
             mVideoTexture = null;
 
             mVideoPlayer.Unload();
@@ -78,6 +79,7 @@ namespace DorriRo
             mStateDelegate = null;
 
             CanInit = false;
+            enabled = true;
             mIsInited = false;
             mIsPrepared = false;
             mAppPaused = false;
@@ -248,6 +250,7 @@ namespace DorriRo
             int videoHeight = mVideoPlayer.GetVideoHeight();
 
             //校准打造纹理
+            if (mVideoTexture != null) DestroyImmediate(mVideoTexture);
             mVideoTexture = isMetalRendering ? new Texture2D(videoWidth, videoHeight, TextureFormat.BGRA32, false) : new Texture2D(0, 0, TextureFormat.RGB565, false);
             mVideoTexture.filterMode = FilterMode.Bilinear;
             mVideoTexture.wrapMode = TextureWrapMode.Clamp;
@@ -283,9 +286,12 @@ namespace DorriRo
 
         private void OnDestroy()
         {
-            // Expects InitPlayer to have run, since mVideoPlayer is used without a null check.
-            mVideoPlayer.Unload();
-            mVideoPlayer.Deinit();
+            // mVideoPlayer is null when the object goes before its action's Start called InitPlayer.
+            if (mVideoPlayer != null)
+            {
+                mVideoPlayer.Unload();
+                mVideoPlayer.Deinit();
+            }
             mVideoPlayer = null;
 
             MP4VideoFilePath = null;

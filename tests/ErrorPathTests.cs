@@ -56,6 +56,17 @@ public class ErrorPathTests : Harness
         Assert.Equal("点击好快呀，休息一会吧...", Info("UIToastAlertView"));
         Assert.Null(Find("Video3DAction"));
         Assert.Empty(PublicCache._QCARActions);
+
+        VideoPlayer player = new GameObject("Player").AddComponent<VideoPlayer>();
+        VideoPlayerHelper.MediaState state = VideoPlayerHelper.MediaState.NOT_READY;
+        player.MP4VideoFilePath = "MP4/None.mp4";
+        player.mStateDelegate = s => state = s;
+        player.InitPlayer();
+        Frames(2);
+        Assert.Equal(VideoPlayerHelper.MediaState.ERROR, state);
+        player.ReInitPlayer("MP4/ZhengHe.mp4", s => state = s);  // a player left in error takes the next file
+        Frames(3);
+        Assert.Equal(VideoPlayerHelper.MediaState.READY, state);
     }
 
     [Fact]
@@ -91,5 +102,12 @@ public class ErrorPathTests : Harness
         Assert.NotNull(Find("SCatModel"));
         VuforiaHost.Lose("BlankCat");
         Assert.Equal("(-100.0, -400.0, 4000.0)", Find("DynamicImageTarget\tBlankCat").transform.localPosition.ToString());
+
+        VuforiaHost.Track("ZhengHe");
+        Frames(1);
+        VuforiaHost.Track("ManHanQuanXi");
+        VuforiaHost.Lose("ZhengHe");  // the old card's lost event comes after the new card was found
+        Assert.NotNull(Find("Video3DAction"));
+        Assert.Equal("ManHanQuanXi", PublicCache._TrackName);
     }
 }

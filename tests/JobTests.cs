@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
@@ -23,14 +24,17 @@ public class JobTests : Harness
     [Fact]
     public void StartSetsLanguageDatabaseDeviceIdAndShowsTheMainView()
     {
+        CultureInfo.CurrentUICulture = CultureInfo.GetCultureInfo("en-US");
         StartMain();
-        Assert.Equal(AppLanguageType.zh_CN, Localization.language);
+        Assert.Equal(AppLanguageType.en_US, Localization.language);
         Assert.True(File.Exists(Path.Combine(DataPath, "Database/LKKDorriRo.db")));
         string md5 = Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier)));
         Assert.Equal(md5, PublicCache._DeviceUUID);
         Assert.NotNull(Find("UIMainView"));
-        EngineHost.Reset(DataPath);  // a new run reads the flag back
+        EngineHost.Reset(DataPath);  // a new run reads the flag and the chosen language back
         Assert.True(EXPlayerPrefs.GetBool(AppLanguageCommand.SET_LANGUAGE_KEY));
+        StartMain();
+        Assert.Equal(AppLanguageType.en_US, Localization.language);
     }
 
     [Fact]

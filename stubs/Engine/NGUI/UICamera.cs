@@ -1,4 +1,4 @@
-// Stand-in for NGUI's UICamera and Localization: the host's click on a control, and the UI language.
+// Stand-in for NGUI's UICamera and Localization: the host's click on a control, and the UI language (kept in PlayerPrefs).
 using UnityEngine;
 
 public static class UICamera
@@ -8,5 +8,9 @@ public static class UICamera
 
 public static class Localization
 {
-    public static string language;
+    public static string language
+    {
+        get { return PlayerPrefs.GetString("Language"); }
+        set { PlayerPrefs.SetString("Language", value); }
+    }
 }

@@ -86,15 +86,17 @@ namespace UnityEngine
 
     public static class PlayerPrefs
     {
-        static Dictionary<string, int> ints = new Dictionary<string, int>();
+        static Dictionary<string, object> values = new Dictionary<string, object>();
         static string File_ { get { return Application.persistentDataPath + "/PlayerPrefs.json"; } }
         internal static void Load()
         {
-            ints = File.Exists(File_) ? JsonConvert.DeserializeObject<Dictionary<string, int>>(File.ReadAllText(File_)) : new Dictionary<string, int>();
+            values = File.Exists(File_) ? JsonConvert.DeserializeObject<Dictionary<string, object>>(File.ReadAllText(File_)) : new Dictionary<string, object>();
         }
-        public static int GetInt(string key, int defaultValue = 0) { int v; return ints.TryGetValue(key, out v) ? v : defaultValue; }
-        public static void SetInt(string key, int value) { ints[key] = value; }
-        public static void Save() { File.WriteAllText(File_, JsonConvert.SerializeObject(ints)); }
+        public static int GetInt(string key, int defaultValue = 0) { object v; return values.TryGetValue(key, out v) ? Convert.ToInt32(v) : defaultValue; }
+        public static void SetInt(string key, int value) { values[key] = value; }
+        public static string GetString(string key, string defaultValue = "") { object v; return values.TryGetValue(key, out v) ? (string)v : defaultValue; }
+        public static void SetString(string key, string value) { values[key] = value; }
+        public static void Save() { File.WriteAllText(File_, JsonConvert.SerializeObject(values)); }
     }
 
     public static class SystemInfo

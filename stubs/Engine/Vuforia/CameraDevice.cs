@@ -10,10 +10,10 @@ namespace Vuforia
         CameraDirection direction = CameraDirection.CAMERA_DEFAULT;
         bool inited, running;
 
-        // A running camera is not initialised again.
+        // An initialised camera is not initialised again: Deinit first.
         public bool Init(CameraDirection cameraDirection)
         {
-            if (running) return false;
+            if (inited) return false;
             inited = true;
             direction = cameraDirection == CameraDirection.CAMERA_DEFAULT ? CameraDirection.CAMERA_BACK : cameraDirection;
             return true;
