@@ -36,9 +36,9 @@ namespace DorriRo
                         {
                             LogUtil.Log("content:" + content);
                             HTTPResponseBean bean = null;
-                            // Only code 0 counts as a response to parse; any other code becomes a
+                            // Only SUCCESS counts as a response to parse; any other code becomes a
                             // local failure bean.
-                            if ((int)code == 0)
+                            if (code == HTTPCode.SUCCESS)
                             {
                                 // On success the bean's data is deserialized as AppData.
                                 bean = JSONUtil.ToHTTPResponseBean<AppData>(content);
@@ -74,7 +74,7 @@ namespace DorriRo
                         {
                             LogUtil.Log("content:" + content);
                             HTTPResponseBean bean = null;
-                            if ((int)code == 0)
+                            if (code == HTTPCode.SUCCESS)
                             {
                                 // On success the bean's data is deserialized as a string.
                                 bean = JSONUtil.ToHTTPResponseBean<string>(content);

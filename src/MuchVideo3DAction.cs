@@ -37,7 +37,7 @@ namespace DorriRo
             string markerName = trackable.TrackableName;
             //实例化当前Action物体
             GameObject prefab = Resources.Load("Prefab/MuchVideo3DAction", typeof(GameObject)) as GameObject;
-            GameObject gameObject = (GameObject)Object.Instantiate(prefab);
+            GameObject gameObject = Object.Instantiate(prefab);
             gameObject.name = "MuchVideo3DAction";
 
             MuchVideo3DAction muchVideoAction = gameObject.GetComponent<MuchVideo3DAction>();
@@ -88,7 +88,7 @@ namespace DorriRo
 
             //加载点击按钮
             GameObject prefab = Resources.Load("Prefab/HandButton", typeof(GameObject)) as GameObject;
-            _HandButton = (GameObject)Object.Instantiate(prefab);
+            _HandButton = Object.Instantiate(prefab);
             // The button is parented under "UI Root", not under this object, so destroying this
             // object does not remove it.
             _HandButton.transform.SetParent(GameObject.Find("UI Root").transform, false);

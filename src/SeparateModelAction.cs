@@ -49,7 +49,7 @@ namespace DorriRo
         {
             //实例化
             GameObject prefab = Resources.Load("Prefab/ModelPrefab/" + prefabName, typeof(GameObject)) as GameObject;
-            GameObject gameObject = (GameObject)Object.Instantiate(prefab);
+            GameObject gameObject = Object.Instantiate(prefab);
             gameObject.name = prefabName;
 
             //获取引用

@@ -50,7 +50,7 @@ namespace DorriRo
 			// The prefab must carry a SimpleModelAction component, since the returned value is
 			// taken from the instance.
 			GameObject prefab = Resources.Load ("Prefab/ModelPrefab/" + prefabName, typeof(GameObject)) as GameObject;
-			GameObject tempVideoPlayer = Instantiate (prefab) as GameObject;
+			GameObject tempVideoPlayer = Instantiate (prefab);
 			tempVideoPlayer.name = prefabName;
 
 			SimpleModelAction simpleModelAction = tempVideoPlayer.GetComponent<SimpleModelAction> ();

@@ -37,7 +37,7 @@ namespace DorriRo
       UIView view = null;
       // The prefab must be under a Resources/Prefab folder; a missing one makes Instantiate throw.
       GameObject prefab = Resources.Load("Prefab/" + name, typeof(GameObject)) as GameObject;
-      GameObject obj = (GameObject) Object.Instantiate(prefab);
+      GameObject obj = Object.Instantiate(prefab);
       
       obj.name = name;
       

@@ -212,7 +212,7 @@ namespace DorriRo
 			// Only the top cancelable dialog reacts, and presses closer than 250 ms apart are
 			// ignored, since OnGUI can run several times per frame and the key can be caught
 			// twice.
-			if (Cancelable && Input.GetKeyUp (KeyCode.Escape) && UIManager.Instance.IsTopView(this) && DateUtil.TimeStamp13 () - _LastPressBackKeyTime >= 250) {
+			if (Cancelable && Input.GetKeyUp (KeyCode.Escape) && UIManager.Instance.IsTopView(this) && DateUtil.TimeStamp13 () - _LastPressBackKeyTime >= PRESS_BACK_SLEEP_TIME) {
 				_LastPressBackKeyTime = DateUtil.TimeStamp13 ();
 				OnBackPressed ();
 			}

@@ -288,7 +288,7 @@ namespace DorriRo
 		void OnGUI() {
 			if (this.Cancelable
 				&& UnityEngine.Input.GetKeyUp(KeyCode.Escape) && UIManager.Instance.IsTopView(this) 
-				&& DateUtil.TimeStamp13() - _LastPressBackKeyTime >= 250) {
+				&& DateUtil.TimeStamp13() - _LastPressBackKeyTime >= PRESS_BACK_SLEEP_TIME) {
 				UIView._LastPressBackKeyTime = DateUtil.TimeStamp13();
 				OnBackPressed();
 			}

@@ -42,7 +42,7 @@ namespace DorriRo
 			// The prefab must carry a Video2DAction component and a VideoPlayer, which Start
 			// reads.
 			GameObject prefab = Resources.Load ("Prefab/Video2DAction", typeof(GameObject)) as GameObject;
-			GameObject tempVideoPlayer = Instantiate (prefab) as GameObject;
+			GameObject tempVideoPlayer = Instantiate (prefab);
 			tempVideoPlayer.name = "Video2DAction";
 
 			Video2DAction videoPlayerAction = tempVideoPlayer.GetComponent<Video2DAction> ();

@@ -39,7 +39,7 @@ namespace DorriRo
 			// The prefab must carry a Video3DAction component and a VideoPlayer; unlike
 			// SimpleModelAction, trackable.Trackable must be an ImageTarget or the cast throws.
 			GameObject prefab = Resources.Load ("Prefab/Video3DAction", typeof(GameObject)) as GameObject;
-			GameObject tempVideoPlayer = Instantiate (prefab) as GameObject;
+			GameObject tempVideoPlayer = Instantiate (prefab);
 			tempVideoPlayer.name = "Video3DAction";
 
 			Video3DAction videoPlayerAction = tempVideoPlayer.GetComponent<Video3DAction> ();
