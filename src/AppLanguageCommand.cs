@@ -24,8 +24,8 @@ namespace DorriRo
             LogUtil.Log("设备系统当前语言：" + Application.systemLanguage.ToString());
             // The key holds an "already chosen" flag, not a language. It is set only after the
             // first-launch choice below.
-            bool _firstLaunagge = EXPlayerPrefs.GetBool(SET_LANGUAGE_KEY);
-            if (_firstLaunagge == false)  //游戏第一次启动,要初始化语言
+            bool _languageChosen = EXPlayerPrefs.GetBool(SET_LANGUAGE_KEY);
+            if (_languageChosen == false)  //游戏第一次启动,要初始化语言
             {
                 // Any system language other than English or the three Chinese values falls back to
                 // English. Traditional Chinese maps to zh_HK, never zh_TW.

@@ -12,7 +12,7 @@ namespace DorriRo
     public bool CanBackPlay;
 
     private UITexture Texture;
-    private float timeElipsed;
+    private float timeElapsed;
     private int currentFrame;
     private bool isBackPlaying;
 
@@ -38,12 +38,12 @@ namespace DorriRo
     void AutoPlayTexture()
     {
       //在Frame rate控制下逐帧播放某帧  
-      timeElipsed += Time.deltaTime;
+      timeElapsed += Time.deltaTime;
       // With FPS 24 a frame advances after about 0.042 s. Resetting to 0 drops the overshoot, so
       // playback runs slightly slower than FPS.
-      if (timeElipsed >= (1.0f / this.FPS))
+      if (timeElapsed >= (1.0f / this.FPS))
       {
-        timeElipsed = 0;
+        timeElapsed = 0;
         if (!isBackPlaying)
         {
           // Frames are loaded as FrameNamePrex plus 0 through FrameCount-1.

@@ -35,7 +35,7 @@ namespace DorriRo
         public const string SINA_Redirect_URL = "http://sns.whalecloud.com/sina2/callback";
 
         //缺省的网络请求API地址
-        public const string HTTP_DEFAULT_API_RUL = "http://api.example/Api/";
+        public const string HTTP_DEFAULT_API_URL = "http://api.example/Api/";
 
     }
 }

@@ -31,7 +31,7 @@ namespace DorriRo
             mAjo = mAjc.GetStatic<AndroidJavaObject>("currentActivity");
             mSdkjc = new AndroidJavaClass("cn.melrazo.unity.plugin.ANDNativeSDK");
             /** 请求相机权限 **/
-            IsAllowCamera((bool success1) => { });
+            IsAllowCamera((bool success) => { });
             PublicCache._AppVerBundle = mSdkjc.CallStatic<string>("SDKBundleName", mAjo);
             PublicCache._AppVerName = mSdkjc.CallStatic<string>("SDKVersionName", mAjo);
             PublicCache._AppVerBuild = mSdkjc.CallStatic<string>("SDKBuildCode", mAjo);

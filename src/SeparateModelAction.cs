@@ -53,15 +53,15 @@ namespace DorriRo
             gameObject.name = prefabName;
 
             //获取引用
-            SeparateModelAction seperateModelAction = gameObject.GetComponent<SeparateModelAction>();
+            SeparateModelAction separateModelAction = gameObject.GetComponent<SeparateModelAction>();
 
             //检索显示父物体
-            seperateModelAction.parentObj = GameObject.Find("DynamicImageTarget\t" + markerName);
+            separateModelAction.parentObj = GameObject.Find("DynamicImageTarget\t" + markerName);
             //挂在到父物体
-            if (null != seperateModelAction.parentObj)
+            if (null != separateModelAction.parentObj)
             {
                 // If no parent is found, p, r and s are cached but never applied to the transform.
-                gameObject.transform.SetParent(seperateModelAction.parentObj.transform, false);
+                gameObject.transform.SetParent(separateModelAction.parentObj.transform, false);
                 //设置坐标位置--比例
                 gameObject.transform.localPosition = p;
                 gameObject.transform.localEulerAngles = r;
@@ -69,24 +69,24 @@ namespace DorriRo
             }
 
             //初始化
-            seperateModelAction.PrefabName = prefabName;
-            seperateModelAction.MarkerName = markerName;
+            separateModelAction.PrefabName = prefabName;
+            separateModelAction.MarkerName = markerName;
 
-            seperateModelAction.AnimClipName = animClipName;
+            separateModelAction.AnimClipName = animClipName;
 
-            seperateModelAction.Position = p;
-            seperateModelAction.Rotation = r;
-            seperateModelAction.Scale = s;
+            separateModelAction.Position = p;
+            separateModelAction.Rotation = r;
+            separateModelAction.Scale = s;
 
             // The Animation is taken from the prefab root. Start and OnDestroy use it without a
             // null check.
-            seperateModelAction.Anim = gameObject.GetComponent<Animation>();
+            separateModelAction.Anim = gameObject.GetComponent<Animation>();
 
             //引用
             prefab = null;
             gameObject = null;
             //返回处理对象
-            return seperateModelAction;
+            return separateModelAction;
         }
         //-----------------------------------------------------------------------
         public string GetMarkerName() {

@@ -50,10 +50,10 @@ namespace DorriRo
 			// The prefab must carry a SimpleModelAction component, since the returned value is
 			// taken from the instance.
 			GameObject prefab = Resources.Load ("Prefab/ModelPrefab/" + prefabName, typeof(GameObject)) as GameObject;
-			GameObject tempVideoPlayer = Instantiate (prefab);
-			tempVideoPlayer.name = prefabName;
+			GameObject gameObject = Instantiate (prefab);
+			gameObject.name = prefabName;
 
-			SimpleModelAction simpleModelAction = tempVideoPlayer.GetComponent<SimpleModelAction> ();
+			SimpleModelAction simpleModelAction = gameObject.GetComponent<SimpleModelAction> ();
 
 			// Image targets are looked up by name as "DynamicImageTarget" plus a tab plus the
 			// marker name; if none is found the model stays at the scene root and p, r, s are not
@@ -62,10 +62,10 @@ namespace DorriRo
 			if (null != imageTarget) {
 				// Passing false keeps the prefab's local values so the pose set next is relative
 				// to the target.
-				tempVideoPlayer.transform.SetParent (imageTarget.transform, false);
-				tempVideoPlayer.transform.localPosition = p;
-				tempVideoPlayer.transform.localEulerAngles = r;
-				tempVideoPlayer.transform.localScale = s;
+				gameObject.transform.SetParent (imageTarget.transform, false);
+				gameObject.transform.localPosition = p;
+				gameObject.transform.localEulerAngles = r;
+				gameObject.transform.localScale = s;
 			}
 
 			simpleModelAction.PrefabName = prefabName;
@@ -75,7 +75,7 @@ namespace DorriRo
 			simpleModelAction.Scale = s;
 
 			prefab = null;
-			tempVideoPlayer = null;
+			gameObject = null;
 			imageTarget = null;
 
 			return simpleModelAction;
