@@ -126,7 +126,7 @@ namespace DorriRo
 				for(int i=0;i<PublicCache._QCARActions.Count;i++)
 				{
 					PublicCache._QCARActions[i].TrackLost();
-					PublicCache._QCARActions[	i] = null;
+					PublicCache._QCARActions[i] = null;
 				}
 				PublicCache._QCARActions.Clear();			
 			}

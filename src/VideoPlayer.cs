@@ -171,14 +171,6 @@ namespace DorriRo
                         // The helper writes frames into this texture's native handle.
                         mVideoPlayer.SetVideoTexturePtr(mVideoTexture.GetNativeTexturePtr());
 
-                        int textureWidth = mVideoPlayer.GetVideoWidth();
-                        int textureHeight = mVideoPlayer.GetVideoHeight();
-
-                        if (textureWidth > 0 && textureHeight > 0)
-                        {
-                            float textureRatio = (float)textureHeight / (float)textureWidth;
-                        }
-
                         // Resumes from the position saved in OnApplicationPause. Zero means start
                         // from the beginning. Only texture playback seeks.
                         if (mSeekPosition > 0.0f)
