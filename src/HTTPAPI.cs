@@ -63,7 +63,7 @@ namespace DorriRo
                     }).POST();
         }
 
-        public static void UploadScreenShot(HttpDelegate callback, string filedName, byte[] data, string fileName)
+        public static void UploadScreenShot(HttpDelegate callback, string fieldName, byte[] data, string fileName)
         {
             InitAPI();
             MELRAZOUnityFoundation.HTTP.Create().SetUrl(HTTPAPI_ROOT_URL + "App/uploadScreenshot")
@@ -92,7 +92,7 @@ namespace DorriRo
                                 callback(bean);
                             });
                         });
-                    }).UploadFile(filedName,data,fileName);
+                    }).UploadFile(fieldName,data,fileName);
         }
     }
 }
